@@ -1,0 +1,57 @@
+using System;
+using Sirenix.OdinInspector;
+using UnityEngine;
+using PelviDor.Dribbling.Scripts.UI;
+
+namespace PelviDor.Dribbling.Scripts.Game {
+  public class StaminaService : MonoBehaviour {
+    private float _partialDistance;
+
+    private float _partialStaminaSum;
+
+    [SceneObjectsOnly]
+    public HudController HudController;
+
+    public void NewGame() {
+      HudController.UpdateStamina();
+      _partialDistance = 0f;
+    }
+
+    public void AddStamina(int value) {
+      var game = GameService.Instance.CurrentGame;
+      game.CurrentStamina += value;
+      // Capped at the maximum; there is no lower bound.
+      game.CurrentStamina = Math.Min(game.CurrentStamina, game.MaxStamina);
+      // Reused only to refresh the HUD; it also clears the partial distance counter.
+      NewGame();
+    }
+
+    public StaminaLevel GetStaminaLevel() {
+      var game = GameService.Instance.CurrentGame;
+      var staminaPercent = (float) game.CurrentStamina/(float) game.MaxStamina;
+      // 30% or more is High; anything above zero is Medium; zero or below is Low.
+      if (staminaPercent >= 0.3) {
+        return StaminaLevel.High;
+      }
+      if (staminaPercent > 0) {
+        return StaminaLevel.Medium;
+      }
+      return StaminaLevel.Low;
+    }
+
+    public void RemoveStaminaRunning(float distanceDiff) {
+      var gameRef = GameService.Instance.CurrentGame;
+      _partialDistance += distanceDiff;
+
+      // Only whole units are charged, and the remainder carries over; e.g. 2.7 with decay 0.4
+      // removes round(0.8)=1 and keeps 0.7.
+      if (_partialDistance >= 1) {
+        var partialDistanceInt = Mathf.FloorToInt(_partialDistance);
+        var removedStamina = Mathf.RoundToInt(partialDistanceInt*gameRef.StaminaDecay);
+        gameRef.CurrentStamina -= removedStamina;
+        HudController.UpdateStamina();
+        _partialDistance -= partialDistanceInt;
+      }
+    }
+  }
+}
