@@ -29,14 +29,14 @@ namespace PelviDor.Dribbling.Scripts.Game {
     public StaminaLevel GetStaminaLevel() {
       var game = GameService.Instance.CurrentGame;
       var staminaPercent = (float) game.CurrentStamina/(float) game.MaxStamina;
-      // 30% or more is High; anything above zero is Medium; zero or below is Low.
+      // 30% or more is High; anything above zero is Low; zero or below is Zero.
       if (staminaPercent >= 0.3) {
         return StaminaLevel.High;
       }
       if (staminaPercent > 0) {
-        return StaminaLevel.Medium;
+        return StaminaLevel.Low;
       }
-      return StaminaLevel.Low;
+      return StaminaLevel.Zero;
     }
 
     public void RemoveStaminaRunning(float distanceDiff) {

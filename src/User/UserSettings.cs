@@ -14,7 +14,7 @@ namespace PelviDor.Dribbling.Scripts.User
         {
             // Stored value is linear 0..1, returned in decibels: 1 gives 0 dB, 0.5 about -6 dB, 0
             // negative infinity. The setter takes the linear value.
-            get => Mathf.Log(_musicVolume) * 20.0f;
+            get => Mathf.Log10(_musicVolume) * 20.0f;
             set
             {
                 _musicVolume = value;
@@ -23,7 +23,7 @@ namespace PelviDor.Dribbling.Scripts.User
         }
         public float MasterVolume
         {
-            get => Mathf.Log(_masterVolume) * 20.0f;
+            get => Mathf.Log10(_masterVolume) * 20.0f;
             set
             {
                 _masterVolume = value;

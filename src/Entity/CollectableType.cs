@@ -1,0 +1,9 @@
+namespace PelviDor.Dribbling.Scripts.Entity
+{
+    public enum CollectableType
+    {
+        Stamina,
+        Star,
+        Points
+    }
+}

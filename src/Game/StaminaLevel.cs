@@ -1,0 +1,7 @@
+namespace PelviDor.Dribbling.Scripts.Game {
+  public enum StaminaLevel {
+    High,
+    Low,
+    Zero
+  }
+}

@@ -1,0 +1,10 @@
+namespace PelviDor.Dribbling.Scripts.Player
+{
+    public enum GestureType
+    {
+        SwipeUp,
+        SwipeDown,
+        SwipeLeft,
+        SwipeRight
+    }
+}

@@ -1,0 +1,10 @@
+namespace PelviDor.Dribbling.Scripts.Player
+{
+    public enum State
+    {
+        Idle,
+        Running,
+        Trick,
+        Dead
+    }
+}
