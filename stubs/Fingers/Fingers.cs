@@ -76,8 +76,8 @@ namespace DigitalRubyShared
     /// <summary>Ends when the pointer is lifted within ThresholdSeconds and ThresholdUnits of where it went down.</summary>
     public class TapGestureRecognizer : GestureRecognizer
     {
-        public float ThresholdSeconds = 0.35f;
-        public float ThresholdUnits = 0.35f;
+        private const float ThresholdSeconds = 0.35f;
+        private const float ThresholdUnits = 0.35f;
 
         protected override void Moved(float dx, float dy, bool held)
         {
@@ -134,7 +134,6 @@ namespace DigitalRubyShared
         {
             _down = false;
             _gestures.ForEach(g => g.Reset());
-            if (clearGestures) _gestures.Clear();
         }
 
         private void Update()

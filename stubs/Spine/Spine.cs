@@ -22,7 +22,7 @@ namespace Spine
     /// <summary>Every animation lasts Duration seconds; a queued one starts when the current one has played that long.</summary>
     public class AnimationState
     {
-        public const float Duration = 0.5f;
+        private const float Duration = 0.5f;
         private readonly Dictionary<int, TrackEntry> _current = new Dictionary<int, TrackEntry>();
         private readonly Dictionary<int, Queue<TrackEntry>> _queued = new Dictionary<int, Queue<TrackEntry>>();
 

@@ -37,7 +37,6 @@ namespace UnityEngine
         public bool Equals(Vector3Int other) => x == other.x && y == other.y && z == other.z;
         public override bool Equals(object other) => other is Vector3Int v && Equals(v);
         public override int GetHashCode() => HashCode.Combine(x, y, z);
-        public override string ToString() => $"({x}, {y}, {z})";
     }
 
     public struct BoundsInt
@@ -53,7 +52,6 @@ namespace UnityEngine
 
     public static class Mathf
     {
-        public static float Log(float f) => (float) Math.Log(f);
         public static float Log10(float f) => (float) Math.Log10(f);
         public static int FloorToInt(float f) => (int) Math.Floor(f);
         public static int CeilToInt(float f) => (int) Math.Ceiling(f);

@@ -46,7 +46,12 @@ namespace UnityEngine
                 if (clone is Behaviour behaviour) behaviour.Awoken = behaviour.Started = false;
                 copy.Components.Add(clone);
             }
-            foreach (var child in source.transform.Children) Clone(child.gameObject).transform.SetParent(copy.transform, false);
+            foreach (var child in source.transform.Children)
+            {
+                var childCopy = Clone(child.gameObject);
+                childCopy.transform.SetParent(copy.transform, false);
+                childCopy.SetActive(child.gameObject.activeSelf);
+            }
             return copy;
         }
 
@@ -128,7 +133,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => Components.OfType<T>().FirstOrDefault();
-        public override string ToString() => name;
     }
 
     public class Component : Object

@@ -73,7 +73,7 @@ namespace UnityEngine
     public static class Screen
     {
         public static int sleepTimeout { get; set; }
-        public static float dpi { get; set; } = 160f;
+        public static float dpi => 160f;
     }
 
     public static class SleepTimeout
