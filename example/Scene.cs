@@ -36,6 +36,11 @@ namespace Example
         public const string Help = "commands: play, tap, swipe up|down|left|right, escape, wait N, pause, continue, home, revive, "
             + "settings, back, music V, master V, facebook, twitter, youtube, homepage, rate, leave, return, tutorial, quit";
 
+        private static readonly Dictionary<string, Vector3> Swipes = new Dictionary<string, Vector3>
+        {
+            ["up"] = new Vector3(0, 1), ["down"] = new Vector3(0, -1), ["left"] = new Vector3(-1, 0), ["right"] = new Vector3(1, 0)
+        };
+
         private readonly List<GameObject> _roots = new List<GameObject>();
         private readonly Dictionary<string, List<UIButton>> _buttons = new Dictionary<string, List<UIButton>>();
         private readonly Dictionary<string, UIElement> _screens = new Dictionary<string, UIElement>();
@@ -220,7 +225,6 @@ namespace Example
         {
             var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             var argument = words.Length > 1 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var value) ? value : (float?) null;
-            var swipes = new Dictionary<string, Vector3> { ["up"] = new Vector3(0, 1), ["down"] = new Vector3(0, -1), ["left"] = new Vector3(-1, 0), ["right"] = new Vector3(1, 0) };
             switch (words.FirstOrDefault())
             {
                 case "quit":
@@ -228,8 +232,8 @@ namespace Example
                 case "tap":
                     Touch(new Vector3(0, 0));
                     break;
-                case "swipe" when words.Length > 1 && swipes.ContainsKey(words[1]):
-                    Touch(swipes[words[1]] * (0.5f * UnityEngine.Screen.dpi), swipes[words[1]] * UnityEngine.Screen.dpi);
+                case "swipe" when words.Length > 1 && Swipes.ContainsKey(words[1]):
+                    Touch(Swipes[words[1]] * (0.5f * UnityEngine.Screen.dpi), Swipes[words[1]] * UnityEngine.Screen.dpi);
                     break;
                 case "escape":
                     Input.PressKey(KeyCode.Escape);
