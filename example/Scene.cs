@@ -208,7 +208,7 @@ namespace Example
             Button(pause, "home", _ => home());
             GameOver.FreeReviveButton = Button(gameOverScreen, "revive", gameOverScreen.Hide, _ => g.RevivePlayer());
             Button(gameOverScreen, "home", _ => GameOver.CheckForReview(), _ => home());
-            Button(tutorial, "tutorial", tutorial.Hide);
+            Button(tutorial, "tutorial", _ => tutorialUI.StopHandMovement(), tutorial.Hide);
             Button(settings, "back", settings.Hide, menu.Show);
             Button(settings, "facebook", _ => settingsUI.OpenFacebook());
             Button(settings, "twitter", _ => settingsUI.OpenTwitter());
@@ -300,8 +300,11 @@ namespace Example
                 F("start hint: {0}, camera follows: {1}, collision effects: {2}", StartHint.activeInHierarchy ? "shown" : "hidden", GameService.Camera.Follow.name, Effects.childCount)
             };
             if (Hud.gameObject.activeInHierarchy)
-                lines.Insert(2, F("hud: distance {0}, points {1}, stamina bars {2}, low stamina warning {3}", Hud.DistanceLabel.text, Hud.PointsLabel.text,
+                lines.Insert(2, F("hud: distance {0}, points {1}, stars {2}, stamina bars {3}, low stamina warning {4}", Hud.DistanceLabel.text, Hud.PointsLabel.text, game?.Stars ?? 0,
                     string.Join(" ", Hud.StaminaUI.StaminaBars.Select(b => F("{0:0.00}", b.value))), Hud.StaminaUI.LowStamnina.gameObject.activeSelf ? "shown" : "off"));
+            var hand = _screens["tutorial"].GetComponent<TutorialUI>().Hand.transform.localPosition;
+            if (_screens["tutorial"].gameObject.activeInHierarchy)
+                lines.Insert(1, F("tutorial hand: x {0:0}, y {1:0}", hand.x, hand.y));
             if (GameOver.gameObject.activeInHierarchy)
                 lines.Insert(1, F("game over: final score {0}, revive {1}", GameOver.FinalScore.text, GameOver.FreeReviveButton.Interactable ? "enabled" : "disabled"));
             return string.Join(Environment.NewLine, lines);

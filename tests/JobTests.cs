@@ -68,7 +68,12 @@ namespace Tests
             Play(scene, "wait 2.5");
             Assert.Equal("grass-music", scene.Music.clip.name);
 
-            Play(scene, "tutorial", "pause", "home", "play");
+            Play(scene, "tutorial");
+            var stopped = hand.localPosition;
+            Play(scene, "wait 0.5");
+            Assert.Equal(stopped, hand.localPosition);
+
+            Play(scene, "pause", "home", "play");
             Assert.Equal(new[] { "hud" }, scene.VisibleScreens);
             Assert.NotEqual("Tutorial block", FirstBlock(scene));
             Assert.Contains(Prefix + "Tutorial.Enabled=0", File.ReadAllLines(PlayerPrefs.FilePath));
@@ -138,6 +143,9 @@ namespace Tests
 
             Play(scene, "wait 0.6");
             Assert.Equal(3, scene.Blocks.GetChild(0).childCount);
+
+            Play(scene, "swipe up", "wait 1");
+            Assert.Equal(1, scene.GameService.CurrentGame.Stars);
         }
 
         [Fact]
@@ -253,7 +261,7 @@ namespace Tests
             Assert.Equal(-6.02f, Mixer(scene, "MasterVolume"), 2);
 
             scene = new Scene(PlayerPrefs.FilePath);
-            Play(scene, "settings", "facebook", "wait 1.1", "twitter", "leave", "wait 1.1", "return", "youtube", "homepage", "rate");
+            Play(scene, "settings", "facebook", "wait 1.1", "twitter", "leave", "return", "wait 1.1", "youtube", "homepage", "rate");
             Assert.Equal(0.5f, scene.MasterSlider.value);
             Assert.Equal(new[]
             {

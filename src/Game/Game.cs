@@ -20,6 +20,7 @@ namespace PelviDor.Dribbling.Scripts.Game {
     public int MaxStamina;
     public float StaminaDecay;
     public long BonusPoints;
+    public long Stars;
     public long FinalPoints;
 
     public override string ToString() {

@@ -212,6 +212,7 @@ namespace PelviDor.Dribbling.Scripts.Player
 
         public void AddStars(int size)
         {
+            GameService.Instance.CurrentGame.Stars += size;
         }
 
         public void AddPoints(int size)

@@ -22,11 +22,12 @@ namespace PelviDor.Dribbling.Scripts.UI
         }
 
         /// <summary>
-        /// Records whether the app went to the background, which the link coroutines below use.
+        /// Records that the app went to the background; a return keeps the record, which the link
+        /// coroutines below read and clear.
         /// </summary>
         private void OnApplicationPause(bool pauseStatus)
         {
-            _appLeft = pauseStatus;
+            _appLeft |= pauseStatus;
         }
 
 
