@@ -165,6 +165,11 @@ namespace Tests
             stamina.RemoveStaminaRunning(0.9f);
             Assert.Equal(100, game.CurrentStamina);
             stamina.RemoveStaminaRunning(0.9f);
+            Assert.Equal(99, game.CurrentStamina);
+            game.StaminaDecay = 0.4f;
+            stamina.RemoveStaminaRunning(0.2f);
+            Assert.Equal(99, game.CurrentStamina);
+            stamina.RemoveStaminaRunning(1f);
             Assert.Equal(98, game.CurrentStamina);
         }
 

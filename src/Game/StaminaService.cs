@@ -43,11 +43,13 @@ namespace PelviDor.Dribbling.Scripts.Game {
       var gameRef = GameService.Instance.CurrentGame;
       _partialDistance += distanceDiff;
 
-      // Only whole units are charged, and the remainder carries over; e.g. 2.7 with decay 0.4
-      // removes round(0.8)=1 and keeps 0.7.
+      // Whole distance units are charged, and the stamina owed keeps its fraction; e.g. 2.7 with
+      // decay 0.4 owes 0.8, removes 0 and keeps 0.7 of distance and 0.8 of stamina.
       if (_partialDistance >= 1) {
         var partialDistanceInt = Mathf.FloorToInt(_partialDistance);
-        var removedStamina = Mathf.RoundToInt(partialDistanceInt*gameRef.StaminaDecay);
+        _partialStaminaSum += partialDistanceInt*gameRef.StaminaDecay;
+        var removedStamina = Mathf.FloorToInt(_partialStaminaSum);
+        _partialStaminaSum -= removedStamina;
         gameRef.CurrentStamina -= removedStamina;
         HudController.UpdateStamina();
         _partialDistance -= partialDistanceInt;

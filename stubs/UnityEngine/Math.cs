@@ -55,7 +55,7 @@ namespace UnityEngine
         public static float Log10(float f) => (float) Math.Log10(f);
         public static int FloorToInt(float f) => (int) Math.Floor(f);
         public static int CeilToInt(float f) => (int) Math.Ceiling(f);
-        public static int RoundToInt(float f) => (int) Math.Round(f);
+        public static int Min(int a, int b) => Math.Min(a, b);
     }
 
     public static class Random

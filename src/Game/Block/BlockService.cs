@@ -73,7 +73,7 @@ namespace PelviDor.Dribbling.Scripts.Game.Block {
       var packages = BlockPackages.Where(p => p.ActivationRules.All(rule => rule.IsActive(game, distance))).ToList();
       var package = packages[Random.Range(0, packages.Count)];
       var index = package.WeightRanges.BinarySearch(Random.Range(0f, 1f));
-      return package.WeightBlockDef[index < 0 ? ~index : index].BlockDef;
+      return package.WeightBlockDef[Mathf.Min(index < 0 ? ~index : index, package.WeightBlockDef.Count - 1)].BlockDef;
     }
   }
 }

@@ -30,7 +30,7 @@ namespace PelviDor.Dribbling.Scripts.Game.Block.Package {
       WeightBlockDef.ForEach(def => { WeightRanges.Add(def.Weight / weightsSum); });
 
       // Prefix sum turns them into cumulative upper bounds, e.g. 0.25 and 1.0, so the last entry
-      // is 1 when the sum is positive.
+      // is 1, or just below it from rounding, when the sum is positive.
       for (var i = 1; i < WeightRanges.Count; i++) {
         WeightRanges[i] += WeightRanges[i - 1];
       }

@@ -35,9 +35,9 @@ namespace PelviDor.Dribbling.Scripts.Game.Block.Spawn {
       // roll 0.4 select index 1.
       var index = WeightRanges.BinarySearch(Random.Range(0f, 1f));
       if (index < 0) {
-        // Random.Range with floats can return exactly 1, which still lands on the last entry
-        // because the last bound is 1.
-        index = ~index;
+        // Random.Range with floats can return exactly 1, and the summed last bound can round just
+        // below 1, so the complement is kept on the last entry.
+        index = Mathf.Min(~index, Spawnables.Count - 1);
       }
 
       var whichEntityToInstantiate = Spawnables[index].Entity;
