@@ -50,8 +50,8 @@ namespace PelviDor.Dribbling.Scripts.Game {
       StopAllCoroutines();
     }
 
-    public void AddPoints(int trickPointsAward) {
-      _gameRef.BonusPoints += trickPointsAward;
+    public void AddPoints(int points) {
+      _gameRef.BonusPoints += points;
       Refresh();
     }
   }

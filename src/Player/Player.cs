@@ -210,14 +210,14 @@ namespace PelviDor.Dribbling.Scripts.Player
             StaminaService.AddStamina(value);
         }
 
-        public void AddStars(int size)
+        public void AddStars(int value)
         {
-            GameService.Instance.CurrentGame.Stars += size;
+            GameService.Instance.CurrentGame.Stars += value;
         }
 
-        public void AddPoints(int size)
+        public void AddPoints(int value)
         {
-            PointsService.AddPoints(size);
+            PointsService.AddPoints(value);
         }
 
         /// <summary>

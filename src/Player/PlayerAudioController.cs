@@ -9,7 +9,7 @@ namespace PelviDor.Dribbling.Scripts.Player
     /// </summary>
     public class PlayerAudioController : MonoBehaviour
     {
-        private AudioSource[] _audioSource;
+        private AudioSource[] _audioSources;
         private AudioSource _runAudioSource;
         private AudioSource _trickAudioSource;
         private AudioSource _collectAudioSource;
@@ -21,11 +21,11 @@ namespace PelviDor.Dribbling.Scripts.Player
 
         private void Awake()
         {
-            _audioSource = GetComponents<AudioSource>();
+            _audioSources = GetComponents<AudioSource>();
 
-            _runAudioSource = _audioSource[0];
-            _trickAudioSource = _audioSource[1];
-            _collectAudioSource = _audioSource[2];
+            _runAudioSource = _audioSources[0];
+            _trickAudioSource = _audioSources[1];
+            _collectAudioSource = _audioSources[2];
         }
 
         public void Run()

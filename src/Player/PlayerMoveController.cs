@@ -59,7 +59,7 @@ namespace PelviDor.Dribbling.Scripts.Player
             return displacement;
         }
 
-        public void MoveToStarPosition(Transform refPos)
+        public void MoveToStartPosition(Transform refPos)
         {
             transform.position = refPos.position;
         }
@@ -76,10 +76,10 @@ namespace PelviDor.Dribbling.Scripts.Player
         /// </summary>
         public void EndGame()
         {
-            KillTrickSequance();
+            KillTrickSequence();
         }
 
-        private void KillTrickSequance()
+        private void KillTrickSequence()
         {
             if (_trickSequence != null)
             {

@@ -51,8 +51,8 @@ namespace PelviDor.Dribbling.Scripts.Tilemap
             var waitForSeconds = new WaitForSeconds(.8f);
             while (true)
             {
-                var playerPostion = GameService.Instance.GetPlayerPosition();
-                if (Mathf.CeilToInt(playerPostion.x / _grid.cellSize.x) > _firstCell + RowsToGenerateAtOnce)
+                var playerPosition = GameService.Instance.GetPlayerPosition();
+                if (Mathf.CeilToInt(playerPosition.x / _grid.cellSize.x) > _firstCell + RowsToGenerateAtOnce)
                 {
                     for (var i = 0; i < RowsToGenerateAtOnce; ++i)
                     {
@@ -120,7 +120,7 @@ namespace PelviDor.Dribbling.Scripts.Tilemap
         }
 
 
-        protected abstract TileBase[] GetTilesForTheme(Theme.Theme defaultThemeProvider);
+        protected abstract TileBase[] GetTilesForTheme(Theme.Theme theme);
 
         /// <summary>
         /// The Range upper bound is exclusive, so every index is valid; an empty list throws.

@@ -26,7 +26,7 @@ namespace PelviDor.Dribbling.Scripts.UI
             /* 3rd */
             _handMovement.Append(handTransform.DOLocalMoveX(initPositionX + 200, 0.5f));
             _handMovement.AppendInterval(0.3f);
-            /* 4nd */
+            /* 4th */
             _handMovement.Append(handTransform.DOLocalMoveX(initPositionX, 0.5f));
             _handMovement.AppendInterval(0.3f);
             /* Move back */
