@@ -31,10 +31,8 @@ namespace PelviDor.Dribbling.Scripts.Game {
     }
 
     public void UpdateVolume() {
-      var masterVolume = UserSettings.MasterVolume;
-      var musicVolume = UserSettings.MusicVolume;
-      MasterMixer.SetFloat("MasterVolume", masterVolume);
-      MasterMixer.SetFloat("MusicVolume", musicVolume);
+      MasterMixer.SetFloat("MasterVolume", UserSettings.MasterVolume);
+      MasterMixer.SetFloat("MusicVolume", UserSettings.MusicVolume);
     }
 
     public void StartGame([NotNull] AudioClip newClip) {

@@ -28,7 +28,7 @@ namespace PelviDor.Dribbling.Scripts.Game {
 
     public StaminaLevel GetStaminaLevel() {
       var game = GameService.Instance.CurrentGame;
-      var staminaPercent = (float) game.CurrentStamina/(float) game.MaxStamina;
+      var staminaPercent = (float) game.CurrentStamina/game.MaxStamina;
       // 30% or more is High; anything above zero is Low; zero or below is Zero.
       if (staminaPercent >= 0.3) {
         return StaminaLevel.High;

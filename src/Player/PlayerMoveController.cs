@@ -16,8 +16,7 @@ namespace PelviDor.Dribbling.Scripts.Player
 
         public void GotoLane(int lane)
         {
-            var newY = LaneService.PositionYForLane(lane);
-            transform.position = transform.position.SetY(newY);
+            transform.position = transform.position.SetY(LaneService.PositionYForLane(lane));
         }
 
         /// <summary>
@@ -40,10 +39,8 @@ namespace PelviDor.Dribbling.Scripts.Player
 
         private Vector3 CalculateMoveEnd(float deltaX, float endY)
         {
-            var moveEndX = transform.position.x + deltaX;
-
             // Z is always set to 0.
-            return new Vector3(moveEndX, endY, 0);
+            return new Vector3(transform.position.x + deltaX, endY, 0);
         }
 
         /// <summary>
@@ -52,8 +49,7 @@ namespace PelviDor.Dribbling.Scripts.Player
         /// </summary>
         public float MoveDelta()
         {
-            var speedUnitsPerSecond = GameService.Instance.CurrentGame.Speed;
-            var displacement = speedUnitsPerSecond * Time.deltaTime;
+            var displacement = GameService.Instance.CurrentGame.Speed * Time.deltaTime;
             transform.position = transform.position.AddXYZ(displacement, 0, 0);
 
             return displacement;

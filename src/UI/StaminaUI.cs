@@ -21,8 +21,7 @@ namespace PelviDor.Dribbling.Scripts.UI
         public void RefreshStamina()
         {
             var game = GameService.Instance.CurrentGame;
-            var barsCount = StaminaBars.Count;
-            var barFactor = (float)game.MaxStamina / (float)barsCount;
+            var barFactor = (float)game.MaxStamina / StaminaBars.Count;
             float fill = game.CurrentStamina;
             foreach (var bar in StaminaBars)
             {
@@ -35,8 +34,7 @@ namespace PelviDor.Dribbling.Scripts.UI
                 {
                     // A partly filled bar is scaled into 1 minus MarginTop, so it never looks
                     // full.
-                    var adjust = fill / barFactor * (1.0f - MarginTop);
-                    bar.value = adjust;
+                    bar.value = fill / barFactor * (1.0f - MarginTop);
                     fill = 0;
                 }
             }

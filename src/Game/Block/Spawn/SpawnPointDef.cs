@@ -40,8 +40,7 @@ namespace PelviDor.Dribbling.Scripts.Game.Block.Spawn {
         index = Mathf.Min(~index, Spawnables.Count - 1);
       }
 
-      var whichEntityToInstantiate = Spawnables[index].Entity;
-      return Instantiate(whichEntityToInstantiate, parent, false);
+      return Instantiate(Spawnables[index].Entity, parent, false);
     }
   }
 }
